@@ -67,6 +67,18 @@ public sealed unsafe partial class libpthread
 			pthread_exit ((void*) -1);
 		}
 	}
+
+	public static void pthread_exit (void* retval)
+	{
+		_pthread_cleanup_buffer* buffer;
+		while ((buffer = cleanup_buffer) != null) {
+			cleanup_buffer = buffer->__prev;
+			buffer->__routine (buffer->__arg);
+		}
+		return_value = retval;
+		throw new ThreadExitException ();
+	}
+
 	public static int pthread_condattr_init (__pthread_condattr_s* attr)
 	{
 		attr->__pshared = 0;
@@ -112,6 +124,15 @@ public sealed unsafe partial class libpthread
 		state.SetThreadId (id);
 		thr.Start ();
 		return id;
+	}
+
+	public static void* __pt_thread_run (long id, void* start, void* arg)
+	{
+		try {
+			return ((delegate*<void*, void*>) start) (arg);
+		} catch (ThreadExitException) {
+			return return_value;
+		}
 	}
 
 	public static int pthread_join (long id, void** thread_return)
@@ -218,6 +239,36 @@ public sealed unsafe partial class libpthread
 	public static int pthread_spin_destroy (int* _lock)
 	{
 		return 0;
+	}
+
+	static long __pthread_key_last;
+
+	public static int pthread_key_create (long* key, delegate*<void*, void> destr_function)
+	{
+		pthread_key_info_t* key_info;
+		key_info = (pthread_key_info_t*) libc.__malloc ((uint) sizeof (pthread_key_info_t));
+		key_info->destr_function = destr_function;
+		lock (typeof (pthread_key_info_t)) {
+			key_info->key = ++__pthread_key_last;
+			key_info->next = __pthread_key_infos;
+			__pthread_key_infos = key_info;
+		}
+		*key = key_info->key;
+		return 0;
+	}
+
+	public static void __pt_destroy_keys ()
+	{
+		pthread_key_data_t* key_data;
+		pthread_key_info_t* key_info;
+		while ((key_data = __thread_specific_data) != null) {
+			__thread_specific_data = key_data->next;
+			for (key_info = __pthread_key_infos; key_info != null; key_info = key_info->next) {
+				if (key_info->key == key_data->key && key_info->destr_function != null && key_data->value != null)
+					key_info->destr_function (key_data->value);
+			}
+			libc.free (key_data);
+		}
 	}
 
 	public static int pthread_key_delete (long key)
@@ -676,6 +727,10 @@ unsafe class ManagedThread
 		get { return detached; }
 		set { detached = value; }
 	}
+}
+
+sealed class ThreadExitException : Exception
+{
 }
 
 sealed class InitTrigger
