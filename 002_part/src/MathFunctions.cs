@@ -247,17 +247,17 @@ public sealed class MathFunctions
 
     public static float roundf(float value)
     {
-        return (float)Math.Round(value);
+        return (float)Math.Round(value, MidpointRounding.AwayFromZero);
     }
 
     public static double round(double value)
     {
-        return Math.Round(value);
+        return Math.Round(value, MidpointRounding.AwayFromZero);
     }
 
     public static double roundl(double value)
     {
-        return Math.Round(value);
+        return Math.Round(value, MidpointRounding.AwayFromZero);
     }
 
     public static float sinf(float value)
@@ -429,6 +429,12 @@ public sealed class MathFunctions
 
 internal sealed class ModuleInitializer
 {
+    // Runs when the assembly loads; calling it runs the static constructor below.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Initialize()
+    {
+    }
+
     static ModuleInitializer()
     {
         bool unused;
