@@ -4,7 +4,8 @@ using System.Threading;
 namespace OpenSystem.C {
 
 	// The table of threads that libc knows, by id.
-	public static class LibCThread {
+	public static class LibCThread
+	{
 		static readonly Dictionary<long, (Thread thread, object state)> threads = new Dictionary<long, (Thread, object)> ();
 		static long last_id;
 

@@ -7,7 +7,8 @@ using System.Threading;
 namespace OpenSystem.C {
 
 	// The part of the C runtime that MathFunctions and libpthread call.
-	public static unsafe class libc {
+	public static unsafe class libc
+	{
 		public const int EPERM = 1;
 		public const int ESRCH = 3;
 		public const int ENOMEM = 12;
