@@ -82,10 +82,10 @@ public unsafe class LibpthreadTests
 		cleanup_arg = (int) (long) arg;
 	}
 
+	// leaves its cancel state as it starts: enabled, as POSIX sets it
 	static void* cancellable (void* arg)
 	{
 		_pthread_cleanup_buffer buffer;
-		libpthread.pthread_setcancelstate (libc.PTHREAD_CANCEL_ENABLE, null);
 		libpthread._pthread_cleanup_push (&buffer, &cleanup, (void*) 5);
 		cancel_ready = 1;
 		for (DateTime end = DateTime.Now + limit; DateTime.Now < end;)

@@ -676,7 +676,7 @@ unsafe class ManagedThread
 		this.detached = false;
 		this.exited = false;
 		this.cancelled = false;
-		this.cancelState = libc.PTHREAD_CANCEL_DISABLE;
+		this.cancelState = libc.PTHREAD_CANCEL_ENABLE;
 		this.cancelType = libc.PTHREAD_CANCEL_DEFERRED;
 	}
 
