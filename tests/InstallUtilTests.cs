@@ -12,7 +12,7 @@ public class InstallUtilTests {
 
 	static int Run(out string stdout, params string[] args) {
 		ProcessStartInfo start = new ProcessStartInfo("mono") { WorkingDirectory = root, RedirectStandardOutput = true };
-		start.ArgumentList.Add(Path.Combine("001_installdll", "bin", config, "net48", "InstallUtil.exe"));
+		start.ArgumentList.Add(Path.Combine("InstallUtil", "bin", config, "net48", "InstallUtil.exe"));
 		foreach (string arg in args)
 			start.ArgumentList.Add(arg);
 		using Process process = Process.Start(start);
