@@ -408,7 +408,7 @@ public sealed class MathFunctions
         }
         if (first)
         {
-            libc.__n209cf28cb4d9a72d7747e89b();
+            libc.AcquireInitialization();
         }
     }
 
@@ -422,7 +422,7 @@ public sealed class MathFunctions
         }
         if (last)
         {
-            libc.__n7c1544603d477c535bd34308();
+            libc.ReleaseInitialization();
         }
     }
 }

@@ -41,14 +41,14 @@ namespace OpenSystem.C {
 		static readonly Dictionary<long, uint> pending_signals = new Dictionary<long, uint> ();
 
 		// libc in this subset has nothing to set up or tear down: it only counts its references.
-		public static void __n209cf28cb4d9a72d7747e89b ()
+		public static void AcquireInitialization ()
 		{
 			lock (typeof (libc)) {
 				references++;
 			}
 		}
 
-		public static void __n7c1544603d477c535bd34308 ()
+		public static void ReleaseInitialization ()
 		{
 			lock (typeof (libc)) {
 				references--;

@@ -637,7 +637,7 @@ public sealed unsafe partial class libpthread
 				return;
 			}
 		}
-		libc.__n209cf28cb4d9a72d7747e89b ();
+		libc.AcquireInitialization ();
 		InitializePthreadMutex ();
 		InitializeConcurrency ();
 		InitializeGnuSemaphore ();
@@ -651,7 +651,7 @@ public sealed unsafe partial class libpthread
 				return;
 			}
 		}
-		libc.__n7c1544603d477c535bd34308 ();
+		libc.ReleaseInitialization ();
 	}
 }
 
