@@ -381,21 +381,21 @@ public sealed class MathFunctions
     }
 
     [StrongAliasFor("__isfinite")]
-    public static int isfinite(double A_1)
+    public static int isfinite(double value)
     {
-        return __isfinite(A_1);
+        return __isfinite(value);
     }
 
     [StrongAliasFor("__isinf")]
-    public static int isinf(double A_1)
+    public static int isinf(double value)
     {
-        return __isinf(A_1);
+        return __isinf(value);
     }
 
     [StrongAliasFor("__isnan")]
-    public static int isnan(double A_1)
+    public static int isnan(double value)
     {
-        return __isnan(A_1);
+        return __isnan(value);
     }
 
     [SpecialName]

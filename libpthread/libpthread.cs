@@ -316,9 +316,9 @@ public sealed unsafe partial class libpthread
 	}
 
 	[StrongAliasFor ("raise")]
-	public static int gsignal (int A_1)
+	public static int gsignal (int sig)
 	{
-		return raise (A_1);
+		return raise (sig);
 	}
 
 	public static int raise (int sig)
