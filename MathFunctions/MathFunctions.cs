@@ -37,12 +37,12 @@ public sealed class MathFunctions
 
     public static float fmodf(float value1, float value2)
     {
-        return (float)(value1 % value2);
+        return value1 % value2;
     }
 
     public static double fmod(double value1, double value2)
     {
-        return ((double) (value1 % value2));
+        return value1 % value2;
     }
 
     public static double fmodl(double value1, double value2)

@@ -484,7 +484,7 @@ public sealed unsafe partial class libpthread
 
 	public static int pthread_attr_init (__pthread_attr_s* attr)
 	{
-		libc.memset ((void*) attr, 0, (uint) sizeof (__pthread_attr_s));
+		libc.memset (attr, 0, (uint) sizeof (__pthread_attr_s));
 		return 0;
 	}
 
@@ -669,7 +669,6 @@ unsafe class ManagedThread
 
 	public ManagedThread (void *start, void *arg)
 	{
-		this.id = this.id;
 		this.start = start;
 		this.arg = arg;
 		this.exitval = null;
