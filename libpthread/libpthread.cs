@@ -436,7 +436,7 @@ public sealed unsafe partial class libpthread
 	public static int pthread_create (long* thread, __pthread_attr_s* attr, delegate*<void*, void*> start_routine, void* arg)
 	{
 		*thread = __pt_thread_create ((void*) start_routine, arg);
-		if (attr != null && attr->__detachstate != 0) {
+		if (attr != null && attr->__detachstate != libc.PTHREAD_CREATE_JOINABLE) {
 			pthread_detach (*thread);
 		}
 		return 0;
@@ -624,7 +624,7 @@ public sealed unsafe partial class libpthread
 		RuntimeHelpers.RunClassConstructor (typeof (InitTrigger).TypeHandle);
 		buffer->__routine = routine;
 		buffer->__arg = arg;
-		buffer->__canceltype = 0;
+		buffer->__canceltype = libc.PTHREAD_CANCEL_DEFERRED;
 		buffer->__prev = cleanup_buffer;
 		cleanup_buffer = buffer;
 	}
